@@ -256,7 +256,7 @@ public static class TSKCommon
 						treeNode = treeNode.getLastChild();
 					}
 					treeNode.addChild(element);
-					if (element.lineState == TSKCommand.LINESTATE.NORMAL && TSKCommand.canHaveBlock(element.command))
+					if (element.lineState == TSKCommand.LINESTATE.ENABLE && TSKCommand.canHaveBlock(element.command))
 					{
 						flag = true;
 					}
@@ -290,7 +290,7 @@ public static class TSKCommon
 					continue;
 				}
 				treeNode.addChild(element);
-				if (element.lineState == TSKCommand.LINESTATE.NORMAL && TSKCommand.canHaveBlock(element.command))
+				if (element.lineState == TSKCommand.LINESTATE.ENABLE && TSKCommand.canHaveBlock(element.command))
 				{
 					flag = true;
 				}
@@ -707,7 +707,7 @@ public static class TSKCommon
 	{
 		public int handleTreeNode(TreeNode node)
 		{
-			if (node.getElement().lineState != TSKCommand.LINESTATE.NORMAL)
+			if (node.getElement().lineState != TSKCommand.LINESTATE.ENABLE)
 			{
 				return 0;
 			}
@@ -727,7 +727,7 @@ public static class TSKCommon
 	{
 		public int handleTreeNode(TreeNode node)
 		{
-			if (node.getElement().lineState != TSKCommand.LINESTATE.NORMAL)
+			if (node.getElement().lineState != TSKCommand.LINESTATE.ENABLE)
 			{
 				return 0;
 			}
@@ -755,7 +755,7 @@ public static class TSKCommon
 
 		public int handleTreeNode(TreeNode node)
 		{
-			if (node.getElement().lineState != TSKCommand.LINESTATE.NORMAL)
+			if (node.getElement().lineState != TSKCommand.LINESTATE.ENABLE)
 			{
 				return 0;
 			}

@@ -126,7 +126,7 @@ public abstract class TaskCommanderBase : MonoBehaviour {
 			}
 		}
 		else {
-			GUIMainBase.Log(GUIMainBase.LogType.Error, "msg_NotFoundControllerInformation", false);
+			GUIMainBase.Log(GUIMainBase.LogType.Error, "msg_NotFoundControllerInformation", true);
 		}
 		
 		GUIMain.progressWindow.Close();

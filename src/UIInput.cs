@@ -310,6 +310,8 @@ public class UIInput : UIStateButton
 
         if (!IsEnabled) return;
 
+        while (keyActionList.Count > 0) keyActionList.Dequeue()();
+
         // Polls the touch keyboard. When it finishes, its text is taken and whether it was
         // cancelled is remembered for OnSelect. Setting selected to false then triggers the
         // deselection path.
@@ -385,7 +387,7 @@ public class UIInput : UIStateButton
 
                 if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
                 {
-                    _keyboard = TouchScreenKeyboard.Open(_text, type);
+                    _keyboard = TouchScreenKeyboard.Open(_text, (TouchScreenKeyboardType)type);
                 }
                 else
                 {

@@ -1,0 +1,7 @@
+/// <summary>
+/// A value that a coroutine hands back to the one that started it.
+/// </summary>
+public class CoroutineCommResult
+{
+	public COMM_RESULT data;
+}
