@@ -99,7 +99,7 @@ public static class Player
 		return 2;
 	}
 
-	static int Search(string[] portNames)
+	public static int Search(string[] portNames)
 	{
 		TaskCommanderBase.SelectCommander();
 		string found = null;
@@ -111,7 +111,7 @@ public static class Player
 		return found != null ? 0 : 1;
 	}
 
-	static int Download(TaskEditor editor, string taskPath, string portName)
+	public static int Download(TaskEditor editor, string taskPath, string portName)
 	{
 		editor.portWindow.portName = portName;
 		var connected = new CoroutineBool();
