@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -27,47 +28,25 @@ public class HwMap
 
     public Item FindItemByAddress(string address)
     {
-        foreach (Device device in devices.Values)
-        {
-            foreach (Group group in device.groups.Values)
-            {
-                foreach (SubGroup subGroup in group.subGroups)
-                {
-                    Item item = subGroup.FindItemByAddress(address);
-                    if (item != null)
-                    {
-                        return item;
-                    }
-                }
-            }
-        }
-        return null;
+        return _FindItem(subGroup => subGroup.FindItemByAddress(address));
     }
 
     public Item FindItemByAuxkey(string auxKey)
     {
-        foreach (Device device in devices.Values)
-        {
-            foreach (Group group in device.groups.Values)
-            {
-                foreach (SubGroup subGroup in group.subGroups)
-                {
-                    Item item = subGroup.items.Find(i => i.key == auxKey);
-                    if (item != null)
-                    {
-                        return item;
-                    }
-                }
-            }
-        }
-        return null;
+        return _FindItem(subGroup => subGroup.items.Find(item => item.key == auxKey));
     }
 
     public Item FindItem(string itemidx)
     {
+        return _FindItem(subGroup => subGroup.items.Find(item => item.itemidx == itemidx));
+    }
+
+    // The first item that find gives, over the devices in load order.
+    private Item _FindItem(Func<SubGroup, Item> find)
+    {
         foreach (Device device in devices.Values)
         {
-            Item item = device.FindItem(itemidx);
+            Item item = device.FindItem(find);
             if (item != null)
             {
                 return item;
@@ -262,11 +241,16 @@ public class HwMap
 
         public Item FindItem(string itemidx)
         {
+            return FindItem(subGroup => subGroup.items.Find(item => item.itemidx == itemidx));
+        }
+
+        internal Item FindItem(Func<SubGroup, Item> find)
+        {
             foreach (Group group in groups.Values)
             {
                 foreach (SubGroup subGroup in group.subGroups)
                 {
-                    Item item = subGroup.items.Find(i => i.itemidx == itemidx);
+                    Item item = find(subGroup);
                     if (item != null)
                     {
                         return item;
