@@ -24,7 +24,6 @@ namespace UnityEngine
 		Home,
 		End,
 		KeypadEnter,
-		LeftShift,
 		LeftControl,
 		RightControl,
 	}
@@ -42,7 +41,6 @@ namespace UnityEngine
 	public enum EventType
 	{
 		KeyDown,
-		KeyUp,
 		Used,
 	}
 
@@ -93,10 +91,6 @@ namespace UnityEngine
 				if ((key.modifiers & EventModifiers.Control) != 0)
 				{
 					_down.Add(KeyCode.LeftControl);
-				}
-				if ((key.modifiers & EventModifiers.Shift) != 0)
-				{
-					_down.Add(KeyCode.LeftShift);
 				}
 			}
 			inputString = text;
