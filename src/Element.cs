@@ -92,8 +92,8 @@ public class Element
         }
 
         // A comment keeps the rest of the line as one parameter, spaces included. The 5 skips the
-        // state character, a space, "//" and a space, as in "o // text".
-        if (command == TSKCommand.COMMAND.COMMENT)
+        // state character, a space, "//" and a space, as in "o // text"; "o //" alone gets none.
+        if (command == TSKCommand.COMMAND.COMMENT && str.Length > 4)
         {
             paramList.Add(str.Substring(5));
         }
@@ -167,6 +167,6 @@ public class Element
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return ((int)command * 31 + Level) * 31 + realLineNumber;
     }
 }

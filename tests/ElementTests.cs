@@ -12,6 +12,7 @@ public class ElementTests
 		Assert.Equal(new[] { "param_dest:var:speed", "param_src:const:dec_num:100" }, element.paramList);
 		Assert.Equal("o load param_dest:var:speed param_src:const:dec_num:100", element.toString());
 		Assert.Equal("o // a comment, with spaces", new Element("o // a comment, with spaces").toString());
+		Assert.Equal("o //", new Element("o //").toString());
 		Assert.True(element.Equals(new Element(3, element.toString())));
 		Assert.False(element.Equals(new Element(4, element.toString())));
 	}
