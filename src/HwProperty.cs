@@ -289,7 +289,12 @@ public class HwProperty
 
     private static string _GetText(string filePath)
     {
-        return Resources.Load<TextAsset>(filePath).text;
+        TextAsset asset = Resources.Load<TextAsset>(filePath);
+        if (asset == null)
+        {
+            throw new System.IO.FileNotFoundException(filePath);
+        }
+        return asset.text;
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 public class HardwareTests
@@ -33,6 +34,20 @@ public class HardwareTests
 		Scene.Open("4.0", "OpenCM9.04", "2.0");
 		Assert.Equal(4, HwProperty.GetAuxPorts().Count);
 		Assert.Equal(26624, HwProperty.GetTaskLimit().max_task_size);
+	}
+
+	[Fact]
+	public void AControllerListMissingInTheLanguageIsPassedOver()
+	{
+		Localization.Instance.currentLanguageCode = "de";
+		try
+		{
+			typeof(HwProperty).GetMethod("_LoadProcessController", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		}
+		finally
+		{
+			Localization.Instance.currentLanguageCode = "en";
+		}
 	}
 
 	[Fact]
