@@ -123,6 +123,7 @@ public abstract class TaskCommanderBase : MonoBehaviour {
 			}
 			else {
 				GUIMainBase.Log(GUIMainBase.LogType.Error, string.Format(SingletonBase<Localization>.Instance.Get("msg_InvalidFirmwareVersion"), DownloadControllerName, firmwareVersion, mustVersion), false);
+				yield return StartCoroutine(PlatformPluginsManager.bluetooth.DoDisconnect());
 			}
 		}
 		else {
@@ -200,7 +201,7 @@ public abstract class TaskCommanderBase : MonoBehaviour {
 	}
 	private double _GetFirmwareVersion() {
 		double firmwareVersion = -1;
-		double.TryParse(_DownloadFirmwareVersion, out firmwareVersion);
+		double.TryParse(_DownloadFirmwareVersion, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out firmwareVersion);
 		return firmwareVersion;
 	}
 	private double _GetMustVersion() {

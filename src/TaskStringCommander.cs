@@ -194,7 +194,7 @@ public class TaskStringCommander : TaskCommanderBase
                             // Only a CM-530 whose version parses as a float of at least 1.1982
                             // uses the new download process. For example, "1.1982" qualifies,
                             // "1.19" does not, and an unparsable version stays false.
-                            if (float.TryParse(TaskCommanderBase._DownloadFirmwareVersion, out fv))
+                            if (float.TryParse(TaskCommanderBase._DownloadFirmwareVersion, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fv))
                             {
                                 if (fv >= 1.1982F)
                                 {
@@ -302,6 +302,7 @@ public class TaskStringCommander : TaskCommanderBase
                 succeed.data = true;
                 yield break;
             }
+            yield break;
         }
 
         else if (TaskCommanderBase.DownloadControllerName != "CM-100")

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -101,6 +102,33 @@ public class DownloadTests
 
 			Assert.Contains("The firmware of the CM-530 is version 1.19; version 1.1968 or later is needed.", log);
 			Assert.Null(line.Image);
+		}
+	}
+
+	[Fact]
+	public void VersionsAreReadTheSameWhereADotGroupsDigits()
+	{
+		Scene.Open("4.0", "CM-530", "1.0");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			using (var line = new SerialLine())
+			{
+				// Older than the new download process: the board takes the task after the '#' run.
+				line.StartController("CM-530", "1.197");
+				Assert.Equal(0, Player.Download(_editor, line.TaskFile(ShortTask), line.Port));
+			}
+			using (var line = new SerialLine())
+			{
+				line.StartController("CM-530", "1.19");
+				Assert.Equal(1, Player.Download(_editor, line.TaskFile(ShortTask), line.Port));
+				Assert.Null(line.Image);
+			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 
