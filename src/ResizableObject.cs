@@ -70,7 +70,8 @@ public class ResizableObject : CachedComponentBase
 	/// <summary>
 	/// Applies only the delta since the last stored size, so calling it twice for one change would
 	/// add the delta twice. autoRefresh false is used for nested backgrounds so only the outer list
-	/// refocuses.
+	/// refocuses; the outer list hands them its screen size first, since their own LateUpdate may
+	/// come later in the frame.
 	/// </summary>
 	public void Resize(bool autoRefresh = true)
 	{
@@ -114,7 +115,7 @@ public class ResizableObject : CachedComponentBase
 						originalObject1.localPosition = new Vector3(originalObject1.localPosition.x + extraWidth * 0.5f, originalObject1.localPosition.y, originalObject1.localPosition.z);
 						originalObject1.localScale = new Vector3(originalObject1.localScale.x + extraWidth, originalObject1.localScale.y, originalObject1.localScale.z);
 					}
-					else resizableOriginalObject.Resize(false);
+					else { resizableOriginalObject.ScreenWidth = ScreenWidth; resizableOriginalObject.ScreenHeight = ScreenHeight; resizableOriginalObject.Resize(false); }
 					
 					Transform background2 = ((UITaskSource)itemsRoot).background2.CachedTransform;
 					ResizableObject resizableBackground2 = background2.GetComponent<ResizableObject>();
@@ -123,7 +124,7 @@ public class ResizableObject : CachedComponentBase
 						background2.localPosition = new Vector3(background2.localPosition.x + extraWidth * 0.5f, background2.localPosition.y, background2.localPosition.z);
 						background2.localScale = new Vector3(background2.localScale.x + extraWidth, background2.localScale.y, background2.localScale.z);
 					}
-					else resizableBackground2.Resize(false);
+					else { resizableBackground2.ScreenWidth = ScreenWidth; resizableBackground2.ScreenHeight = ScreenHeight; resizableBackground2.Resize(false); }
 
 					originalBackgroundPos = ((UITaskSource)itemsRoot).background.CachedTransform.localPosition;
 					originalBackgroundScale = ((UITaskSource)itemsRoot).background.CachedTransform.localScale;
@@ -139,7 +140,7 @@ public class ResizableObject : CachedComponentBase
 						background.localPosition = new Vector3(originalBackgroundPos.x + extraWidth * 0.5f, originalBackgroundPos.y, originalBackgroundPos.z);
 						background.localScale = new Vector3(originalBackgroundScale.x + extraWidth, originalBackgroundScale.y, originalBackgroundScale.z);
 					}
-					else resizableBackground.Resize(false);
+					else { resizableBackground.ScreenWidth = ScreenWidth; resizableBackground.ScreenHeight = ScreenHeight; resizableBackground.Resize(false); }
 					// Read back after resizing so the clip range and items use the final
 					// background size.
 					originalBackgroundPos = background.localPosition;
@@ -236,7 +237,7 @@ public class ResizableObject : CachedComponentBase
 						originalObject1.localPosition = new Vector3(originalObject1.localPosition.x, originalObject1.localPosition.y - extraHeight * 0.5f, originalObject1.localPosition.z);
 						originalObject1.localScale = new Vector3(originalObject1.localScale.x, originalObject1.localScale.y + extraHeight, originalObject1.localScale.z);
 					}
-					else resizableOriginalObject.Resize(false);
+					else { resizableOriginalObject.ScreenWidth = ScreenWidth; resizableOriginalObject.ScreenHeight = ScreenHeight; resizableOriginalObject.Resize(false); }
 					
 					Transform background2 = ((UITaskSource)itemsRoot).background2.CachedTransform;
 					ResizableObject resizableBackground2 = background2.GetComponent<ResizableObject>();
@@ -245,7 +246,7 @@ public class ResizableObject : CachedComponentBase
 						background2.localPosition = new Vector3(background2.localPosition.x, background2.localPosition.y - extraHeight * 0.5f, background2.localPosition.z);
 						background2.localScale = new Vector3(background2.localScale.x, background2.localScale.y + extraHeight, background2.localScale.z);
 					}
-					else resizableBackground2.Resize(false);
+					else { resizableBackground2.ScreenWidth = ScreenWidth; resizableBackground2.ScreenHeight = ScreenHeight; resizableBackground2.Resize(false); }
 
 					originalBackgroundPos = ((UITaskSource)itemsRoot).background.CachedTransform.localPosition;
 					originalBackgroundScale = ((UITaskSource)itemsRoot).background.CachedTransform.localScale;
@@ -261,7 +262,7 @@ public class ResizableObject : CachedComponentBase
 						background.localPosition = new Vector3(originalBackgroundPos.x, originalBackgroundPos.y - extraHeight * 0.5f, originalBackgroundPos.z);
 						background.localScale = new Vector3(originalBackgroundScale.x, originalBackgroundScale.y + extraHeight, originalBackgroundScale.z);
 					}
-					else resizableBackground.Resize(false);
+					else { resizableBackground.ScreenWidth = ScreenWidth; resizableBackground.ScreenHeight = ScreenHeight; resizableBackground.Resize(false); }
 					originalBackgroundPos = background.localPosition;
 					originalBackgroundScale = background.localScale;
 				}
@@ -293,7 +294,7 @@ public class ResizableObject : CachedComponentBase
 					}
 
 					// item 배경 조절
-					Transform itemBg = itemsRoot.background.CachedTransform;
+					Transform itemBg = itemsRoot.items[i].background.CachedTransform;
 					if(itemBg != null)
 					{
 						if(itemBg.localScale.x != originalBackgroundScale.x)

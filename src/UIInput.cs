@@ -555,7 +555,7 @@ public class UIInput : UIStateButton
                         if (ch == 0)
                             continue;
 
-                        if (ch != '\n' && ch != '\r')
+                        if (ch == '\n' || ch == '\r')
                         {
                             _text = _Insert(_text, ch.ToString(), ref mSelectionStart, ref mSelectionEnd);
                         }

@@ -164,6 +164,19 @@ public class UiTests
 	}
 
 	[Fact]
+	public void CtrlEnterAddsALineToAMultiLineField()
+	{
+		UIInput field = SelectedField();
+		field.label.multiLine = true;
+		Type("a");
+
+		EngineHost.PressKey(KeyCode.LeftControl);
+		Type("\nb");
+
+		Assert.Equal("a\nb", field.text);
+	}
+
+	[Fact]
 	public void CutThenPaste()
 	{
 		UIInput field = SelectedField();
@@ -206,8 +219,10 @@ public class UiTests
 		Assert.Equal(10f, panel.transform.localScale.y);
 	}
 
-	[Fact]
-	public void AnItemListStretchesItsClipItemsAndScrollBar()
+	/// <summary>
+	/// An inactive item list: a 300x100 background, the panel that clips to it, and its boundaries.
+	/// </summary>
+	static UIItemsRootControl ItemList()
 	{
 		var list = new GameObject("List");
 		list.SetActive(false);
@@ -218,6 +233,14 @@ public class UiTests
 		items.panel.clipRange = new Vector4(0f, 0f, 300f, 100f);
 		items.boundary1 = Node(list.transform, "Top");
 		items.boundary2 = Node(list.transform, "Bottom");
+		return items;
+	}
+
+	[Fact]
+	public void AnItemListStretchesItsClipItemsAndScrollBar()
+	{
+		UIItemsRootControl items = ItemList();
+		GameObject list = items.gameObject;
 		items.scrollBar = Child<UIScrollBar>(list.transform, "ScrollBar");
 		Transform content = Node(list.transform, "Items");
 		for (int i = 0; i < 8; i++)
@@ -249,6 +272,21 @@ public class UiTests
 		Assert.Equal(62.5f, content.localPosition.y);
 		Assert.Equal(0.5f, items.scrollBar.barSize);
 		Assert.Equal(0.25f, items.scrollBar.scrollValue);
+	}
+
+	[Fact]
+	public void AListLaysOutItsClipAfterItsOwnResizableBackground()
+	{
+		UIItemsRootControl items = ItemList();
+		Resizable(items.background.gameObject).stretchWidth = true;
+		Resizable(items.gameObject).stretchWidth = true;
+		items.gameObject.SetActive(true);
+		EngineHost.Frame();
+
+		ResizeWindow(1366, 768);
+
+		Assert.Equal(642f, items.background.transform.localScale.x);
+		Assert.Equal(new Vector4(171f, 0f, 642f, 100f), items.panel.clipRange);
 	}
 
 	[Fact]
