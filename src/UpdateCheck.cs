@@ -47,6 +47,7 @@ public class UpdateCheck : SingletonBase<UpdateCheck>
 				updator.Start();
 				updator.WaitForExit();
 				var exitCode = updator.ExitCode;
+				updator.Dispose();
 				
 				UnityEngine.Debug.Log("ExitCode : " + exitCode);
 				// The exit code is cast straight onto UpdateCondition, so the order of that enum
@@ -56,6 +57,7 @@ public class UpdateCheck : SingletonBase<UpdateCheck>
 			catch(Exception e)
 			{
 				UnityEngine.Debug.Log(e);
+				_updateState = UpdateCondition.Error;
 			}
 
 			// Set after the catch too, so the coroutine ends even when the process cannot start.
