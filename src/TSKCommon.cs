@@ -12,9 +12,7 @@ public static class TSKCommon
 
 	public const int MaxLineCount = 1200;
 
-	private static Dictionary<string, int> ok;
-
-	private static float _version = 4f;
+	private static float _version = DocVersion;
 
 	private static string _platform = string.Empty;
 
@@ -117,28 +115,28 @@ public static class TSKCommon
 	/// </summary>
 	public static bool checkName(string str)
 	{
-		char[] array = new char[31]
+		char[] symbols = new char[31]
 		{
 			'`', '~', '!', '@', '#', '$', '%', '^', '&', '*',
 			'(', ')', '-', '+', '=', '{', '}', '[', ']', ':',
 			';', '\'', '"', '<', '>', ',', '.', '?', '/', '|',
 			'\\'
 		};
-		char[] array2 = new char[10] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' };
+		char[] digits = new char[10] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' };
 		if (str.Length == 0)
 		{
 			return false;
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < symbols.Length; i++)
 		{
-			if (str.IndexOf(array[i]) >= 0)
+			if (str.IndexOf(symbols[i]) >= 0)
 			{
 				return false;
 			}
 		}
-		for (int j = 0; j < array2.Length; j++)
+		for (int j = 0; j < digits.Length; j++)
 		{
-			if (str[0] == array2[j])
+			if (str[0] == digits[j])
 			{
 				return false;
 			}
@@ -152,23 +150,23 @@ public static class TSKCommon
 
 	public static bool CheckNameString(string newName)
 	{
-		char[] array = new char[31]
+		char[] symbols = new char[31]
 		{
 			'`', '~', '!', '@', '#', '$', '%', '^', '&', '*',
 			'(', ')', '-', '+', '=', '{', '}', '[', ']', ':',
 			';', '\'', '"', '<', '>', ',', '.', '?', '/', '|',
 			'\\'
 		};
-		char[] array2 = new char[10] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' };
+		char[] digits = new char[10] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' };
 		if (newName.Length == 0)
 		{
 			return false;
 		}
-		if (newName.IndexOfAny(array) >= 0)
+		if (newName.IndexOfAny(symbols) >= 0)
 		{
 			return false;
 		}
-		if (newName.IndexOfAny(array2, 0, 1) >= 0)
+		if (newName.IndexOfAny(digits, 0, 1) >= 0)
 		{
 			return false;
 		}
@@ -209,8 +207,8 @@ public static class TSKCommon
 	{
 		if (CheckNumberString(newNameOrNumber))
 		{
-			long num = long.Parse(newNameOrNumber);
-			if (num < minValue || num > maxValue)
+			long number = long.Parse(newNameOrNumber);
+			if (number < minValue || number > maxValue)
 			{
 				return false;
 			}
@@ -231,7 +229,7 @@ public static class TSKCommon
 	public static TreeNode makeSrcTree(List<Element> list)
 	{
 		TreeNode treeNode = new TreeNode(new Element());
-		bool flag = false;
+		bool blockPending = false;
 		try
 		{
 			for (int i = 0; i < list.Count; i++)
@@ -244,12 +242,12 @@ public static class TSKCommon
 						treeNode = treeNode.getLastChild();
 					}
 					treeNode.addChild(element);
-					flag = false;
+					blockPending = false;
 					continue;
 				}
 				// The previous line could take a block but no BEGIN followed, so this line becomes
 				// its single-line body.
-				if (flag)
+				if (blockPending)
 				{
 					if (treeNode.hasChild())
 					{
@@ -258,7 +256,7 @@ public static class TSKCommon
 					treeNode.addChild(element);
 					if (element.lineState == TSKCommand.LINESTATE.ENABLE && TSKCommand.canHaveBlock(element.command))
 					{
-						flag = true;
+						blockPending = true;
 					}
 					else if (element.lineState == TSKCommand.LINESTATE.DISABLE || element.lineState == TSKCommand.LINESTATE.BLANK || element.command == TSKCommand.COMMAND.COMMENT)
 					{
@@ -276,7 +274,7 @@ public static class TSKCommon
 						{
 							treeNode = treeNode.getParent();
 						}
-						flag = false;
+						blockPending = false;
 					}
 					continue;
 				}
@@ -292,7 +290,7 @@ public static class TSKCommon
 				treeNode.addChild(element);
 				if (element.lineState == TSKCommand.LINESTATE.ENABLE && TSKCommand.canHaveBlock(element.command))
 				{
-					flag = true;
+					blockPending = true;
 				}
 			}
 		}
@@ -312,18 +310,18 @@ public static class TSKCommon
 		srcTree.clear();
 		try
 		{
-			string text = reader.ReadLine();
-			string[] array = text.Split(' ');
-			if (array[0].IndexOf("version") == -1)
+			string line = reader.ReadLine();
+			string[] tokens = line.Split(' ');
+			if (tokens[0].IndexOf("version") == -1)
 			{
 				throw new Exception("INVALID_TSK_FILE");
 			}
 			// The version token may use a comma as decimal separator, so it is normalized to a dot
 			// and parsed with the invariant culture; "2,05" and "2.05" both give 2.05.
-			_version = float.Parse(array[1].Replace(',', '.'), CultureInfo.InvariantCulture);
+			_version = float.Parse(tokens[1].Replace(',', '.'), CultureInfo.InvariantCulture);
 			// Files newer than DocVersion are rejected rather than read with rules that do not
 			// know their format.
-			if (_version > 4f)
+			if (_version > DocVersion)
 			{
 				throw new Exception("VERSION_MISMATCH");
 			}
@@ -331,25 +329,25 @@ public static class TSKCommon
 			// "1.0".
 			if (_version > 2.06f)
 			{
-				text = reader.ReadLine();
-				array = text.Split(' ');
-				if (array[0].IndexOf("cm_version") == -1)
+				line = reader.ReadLine();
+				tokens = line.Split(' ');
+				if (tokens[0].IndexOf("cm_version") == -1)
 				{
 					throw new Exception("INVALID_TSK_FILE");
 				}
-				PlatformVersion = array[1];
+				PlatformVersion = tokens[1];
 			}
 			else
 			{
 				PlatformVersion = "1.0";
 			}
-			text = reader.ReadLine();
-			array = text.Split(' ');
-			if (array[0].IndexOf("platform") == -1)
+			line = reader.ReadLine();
+			tokens = line.Split(' ');
+			if (tokens[0].IndexOf("platform") == -1)
 			{
 				throw new Exception("INVALID_TSK_FILE");
 			}
-			switch (array[1])
+			switch (tokens[1])
 			{
 			case "ollo":
 				Platform = "CM-100";
@@ -361,7 +359,7 @@ public static class TSKCommon
 				Platform = "CM-510";
 				break;
 			default:
-				Platform = array[1];
+				Platform = tokens[1];
 				break;
 			}
 			// These controllers are forced to PlatformVersion "2.0" whatever the cm_version line
@@ -371,46 +369,45 @@ public static class TSKCommon
 				PlatformVersion = "2.0";
 			}
 			srcList.Clear();
-			int num = 1;
-			while ((text = reader.ReadLine()) != null)
+			int lineNumber = 1;
+			while ((line = reader.ReadLine()) != null)
 			{
 				// Only lines starting with "-", "o" or "x" become elements; all other lines are
 				// skipped and do not advance the line number.
-				if (!text.StartsWith("-") && !text.StartsWith("o") && !text.StartsWith("x"))
+				if (!line.StartsWith("-") && !line.StartsWith("o") && !line.StartsWith("x"))
 				{
 					continue;
 				}
-				Element element = new Element(num, text);
+				Element element = new Element(lineNumber, line);
 				// Upgrade rules run oldest first as an else-if chain, so a parameter gets at most
 				// one rewrite per load, the first whose version bound and shape match.
-				if (_version < 4f)
+				if (_version < DocVersion)
 				{
 					for (int i = 0; i < element.paramList.Count; i++)
 					{
-						string text2 = element.paramList[i];
-						string[] array2 = text2.Split(':');
-						if (_version < 2.01f && array2.Length == 4 && array2[1] == "custom")
+						string[] fields = element.paramList[i].Split(':');
+						if (_version < 2.01f && fields.Length == 4 && fields[1] == "custom")
 						{
-							element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":w:" + array2[2] + ":" + array2[3]);
+							element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":w:" + fields[2] + ":" + fields[3]);
 						}
-						else if (_version < 2.03f && array2.Length == 4 && array2[1] == "balance")
+						else if (_version < 2.03f && fields.Length == 4 && fields[1] == "balance")
 						{
-							string text3 = array2[0] + ":custom:";
+							string customParam = fields[0] + ":custom:";
 							// A balance parameter becomes a custom word parameter when its address
 							// is 38, 40 or 46, otherwise a custom byte parameter.
-							text3 = ((!(array2[3] == "38") && !(array2[3] == "40") && !(array2[3] == "46")) ? (text3 + "b:") : (text3 + "w:"));
-							text3 = text3 + array2[2] + ":" + array2[3];
-							element.ReplaceParam(i, text3);
+							customParam = ((!(fields[3] == "38") && !(fields[3] == "40") && !(fields[3] == "46")) ? (customParam + "b:") : (customParam + "w:"));
+							customParam = customParam + fields[2] + ":" + fields[3];
+							element.ReplaceParam(i, customParam);
 						}
-						else if (_version < 2.04f && array2[1] == "cm_custom")
+						else if (_version < 2.04f && fields[1] == "cm_custom")
 						{
-							element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":" + array2[2]);
+							element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":" + fields[2]);
 						}
-						else if (_version < 2.05f && array2.Length == 4 && array2[1] == "motor3")
+						else if (_version < 2.05f && fields.Length == 4 && fields[1] == "motor3")
 						{
 							// Old motor3 parameters swap address 26 with 28: 26 becomes 28 and any
 							// other value becomes 26.
-							element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":" + array2[2] + ":" + ((array2[3] == "26") ? "28" : "26"));
+							element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":" + fields[2] + ":" + ((fields[3] == "26") ? "28" : "26"));
 						}
 						else
 						{
@@ -420,109 +417,109 @@ public static class TSKCommon
 							{
 								continue;
 							}
-							if (array2[1] == "cm")
+							if (fields[1] == "cm")
 							{
-								HwMap.Item item = HwProperty.FindHwItemByAddress(array2[1], array2[2]);
+								HwMap.Item item = HwProperty.FindHwItemByAddress(fields[1], fields[2]);
 								if (item == null)
 								{
-									element.ReplaceParam(i, $"{array2[0]}:{"cm_custom"}:w:{array2[2]}");
+									element.ReplaceParam(i, $"{fields[0]}:{"cm_custom"}:w:{fields[2]}");
 								}
 								else
 								{
-									element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":" + item.itemidx);
+									element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":" + item.itemidx);
 								}
 							}
-							else if (array2[1] == "cm_custom")
+							else if (fields[1] == "cm_custom")
 							{
-								element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":w:" + array2[2]);
+								element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":w:" + fields[2]);
 							}
-							else if (array2[1] == "motion")
+							else if (fields[1] == "motion")
 							{
-								HwMap.Item item2 = HwProperty.FindHwItemByAddress(array2[1], array2[2]);
+								HwMap.Item item = HwProperty.FindHwItemByAddress(fields[1], fields[2]);
 								// Unknown motion addresses, and item 52 without a combo list, fall
 								// back to a raw cm_custom word access.
-								if (item2 == null || (item2.itemidx == "52" && string.IsNullOrEmpty(item2.combolist)))
+								if (item == null || (item.itemidx == "52" && string.IsNullOrEmpty(item.combolist)))
 								{
-									element.ReplaceParam(i, $"{array2[0]}:{"cm_custom"}:w:{array2[2]}");
+									element.ReplaceParam(i, $"{fields[0]}:{"cm_custom"}:w:{fields[2]}");
 								}
 								else
 								{
-									int num2 = int.Parse(item2.address);
-									int num3 = int.Parse(array2[2]);
-									if (num2 <= num3)
+									int itemAddress = int.Parse(item.address);
+									int address = int.Parse(fields[2]);
+									if (itemAddress <= address)
 									{
 										// The index is the element offset within a multi-element
 										// item; with address 100, stored address 106 and length 2
 										// it gives 3. Addresses below the item start fall back to
 										// index 1.
-										int num4 = (num3 - num2) / int.Parse(item2.length);
-										element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":" + num4 + ":" + item2.itemidx);
+										int index = (address - itemAddress) / int.Parse(item.length);
+										element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":" + index + ":" + item.itemidx);
 									}
 									else
 									{
-										element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":1:" + item2.itemidx);
+										element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":1:" + item.itemidx);
 									}
 								}
 							}
-							else if (IsOldDynamixelCategory(array2[1]) || array2[1] == "smart" || array2[1] == "player")
+							else if (IsOldDynamixelCategory(fields[1]) || fields[1] == "smart" || fields[1] == "player")
 							{
-								HwMap.Item item3 = HwProperty.FindHwItemByAddress(array2[1], array2[3]);
-								if (item3 == null)
+								HwMap.Item item = HwProperty.FindHwItemByAddress(fields[1], fields[3]);
+								if (item == null)
 								{
-									element.ReplaceParam(i, array2[0] + ":custom:" + array2[2] + ":" + array2[3]);
+									element.ReplaceParam(i, fields[0] + ":custom:" + fields[2] + ":" + fields[3]);
 								}
 								else
 								{
-									element.ReplaceParam(i, array2[0] + ":" + array2[1] + ":" + array2[2] + ":" + item3.itemidx);
+									element.ReplaceParam(i, fields[0] + ":" + fields[1] + ":" + fields[2] + ":" + item.itemidx);
 								}
 							}
-							else if (array2[1].StartsWith("aux"))
+							else if (fields[1].StartsWith("aux"))
 							{
-								HwMap.Item hwItemByAuxkey = HwProperty.GetHwItemByAuxkey(array2[1]);
+								HwMap.Item hwItemByAuxkey = HwProperty.GetHwItemByAuxkey(fields[1]);
 								if (hwItemByAuxkey == null)
 								{
 									// Without an aux item for the key, the port index 0, 1 or 2
 									// maps to a cm_custom word at 66, 60 or 72; any other index
 									// leaves the address empty.
-									string text4 = string.Format("{0}:{1}:w:", array2[0], "cm_custom");
-									if (array2[3] == "0")
+									string customParam = string.Format("{0}:{1}:w:", fields[0], "cm_custom");
+									if (fields[3] == "0")
 									{
-										text4 += "66";
+										customParam += "66";
 									}
-									else if (array2[3] == "1")
+									else if (fields[3] == "1")
 									{
-										text4 += "60";
+										customParam += "60";
 									}
-									else if (array2[3] == "2")
+									else if (fields[3] == "2")
 									{
-										text4 += "72";
+										customParam += "72";
 									}
-									element.ReplaceParam(i, text4);
+									element.ReplaceParam(i, customParam);
 									continue;
 								}
-								string text5 = array2[0] + ":aux:" + array2[2] + ":";
+								string auxParam = fields[0] + ":aux:" + fields[2] + ":";
 								// aux_servo keeps its own item mapping (0, 1, 2 to 61, 60, 62)
 								// instead of the item index from the lookup.
-								if (array2[1] == "aux_servo")
+								if (fields[1] == "aux_servo")
 								{
-									if (array2[3] == "0")
+									if (fields[3] == "0")
 									{
-										text5 += "61";
+										auxParam += "61";
 									}
-									else if (array2[3] == "1")
+									else if (fields[3] == "1")
 									{
-										text5 += "60";
+										auxParam += "60";
 									}
-									else if (array2[3] == "2")
+									else if (fields[3] == "2")
 									{
-										text5 += "62";
+										auxParam += "62";
 									}
 								}
 								else
 								{
-									text5 += hwItemByAuxkey.itemidx;
+									auxParam += hwItemByAuxkey.itemidx;
 								}
-								element.ReplaceParam(i, text5);
+								element.ReplaceParam(i, auxParam);
 							}
 						}
 					}
@@ -531,18 +528,17 @@ public static class TSKCommon
 				{
 					for (int j = 0; j < element.paramList.Count; j++)
 					{
-						string text6 = element.paramList[j];
-						string[] array3 = text6.Split(':');
+						string[] fields = element.paramList[j].Split(':');
 						// Version 4 files still insert the "w" width into four-part custom
 						// parameters.
-						if (array3.Length == 4 && array3[1] == "custom")
+						if (fields.Length == 4 && fields[1] == "custom")
 						{
-							element.ReplaceParam(j, array3[0] + ":" + array3[1] + ":w:" + array3[2] + ":" + array3[3]);
+							element.ReplaceParam(j, fields[0] + ":" + fields[1] + ":w:" + fields[2] + ":" + fields[3]);
 						}
 					}
 				}
 				srcList.Add(element);
-				num++;
+				lineNumber++;
 			}
 			// The tree is rebuilt from the new list so srcList and srcTree describe the same
 			// program.
@@ -626,9 +622,8 @@ public static class TSKCommon
 		DateTime now = DateTime.Now;
 		// The first parameter of the comment line keeps its key and gets a creation note in month
 		// / day / year order.
-		string[] array = srcList[0].paramList[0].Split(':');
-		string text = string.Format("{0}:{1} : {2} / {3} / {4}", array[0], SingletonBase<Localization>.Instance.Get("Created"), now.Month, now.Day, now.Year);
-		srcList[0].paramList[0] = text;
+		string[] fields = srcList[0].paramList[0].Split(':');
+		srcList[0].paramList[0] = string.Format("{0}:{1} : {2} / {3} / {4}", fields[0], SingletonBase<Localization>.Instance.Get("Created"), now.Month, now.Day, now.Year);
 	}
 
 	/// <summary>
@@ -699,7 +694,7 @@ public static class TSKCommon
 		public int handleTreeNode(TreeNode node)
 		{
 			TSKCommon.srcString += node.ToString();
-			return 0;
+			return TreeNodeCallbackConst.CONTINUE;
 		}
 	}
 
@@ -709,17 +704,17 @@ public static class TSKCommon
 		{
 			if (node.getElement().lineState != TSKCommand.LINESTATE.ENABLE)
 			{
-				return 0;
+				return TreeNodeCallbackConst.CONTINUE;
 			}
 			if (node.getElement().command == TSKCommand.COMMAND.FUNCTION)
 			{
-				string[] array = node.getElement().paramList[0].Split(':');
-				if (TSKCommon.checkName(array[1]) && !TSKCommon.funcArray.Contains(array[1]))
+				string[] fields = node.getElement().paramList[0].Split(':');
+				if (TSKCommon.checkName(fields[1]) && !TSKCommon.funcArray.Contains(fields[1]))
 				{
-					TSKCommon.funcArray.Add(array[1]);
+					TSKCommon.funcArray.Add(fields[1]);
 				}
 			}
-			return 0;
+			return TreeNodeCallbackConst.CONTINUE;
 		}
 	}
 
@@ -729,17 +724,17 @@ public static class TSKCommon
 		{
 			if (node.getElement().lineState != TSKCommand.LINESTATE.ENABLE)
 			{
-				return 0;
+				return TreeNodeCallbackConst.CONTINUE;
 			}
 			if (node.getElement().command == TSKCommand.COMMAND.LABEL)
 			{
-				string[] array = node.getElement().paramList[0].Split(':');
-				if (TSKCommon.checkName(array[1]) && !TSKCommon.labelArray.Contains(array[1]))
+				string[] fields = node.getElement().paramList[0].Split(':');
+				if (TSKCommon.checkName(fields[1]) && !TSKCommon.labelArray.Contains(fields[1]))
 				{
-					TSKCommon.labelArray.Add(array[1]);
+					TSKCommon.labelArray.Add(fields[1]);
 				}
 			}
-			return 0;
+			return TreeNodeCallbackConst.CONTINUE;
 		}
 	}
 
@@ -757,7 +752,7 @@ public static class TSKCommon
 		{
 			if (node.getElement().lineState != TSKCommand.LINESTATE.ENABLE)
 			{
-				return 0;
+				return TreeNodeCallbackConst.CONTINUE;
 			}
 			if (node.getElement().paramList.Count > 0)
 			{
@@ -766,42 +761,42 @@ public static class TSKCommon
 					// Source and destination parameters hold variable names at fixed positions
 					// depending on their kind; only entries that pass checkName are listed, each
 					// once.
-					string[] array = Tool.SplitColon(node.getElement().paramList[i]);
-					if (array[0] == "param_src" || array[0] == "param_dest")
+					string[] fields = Tool.SplitColon(node.getElement().paramList[i]);
+					if (fields[0] == "param_src" || fields[0] == "param_dest")
 					{
-						if (array[1] == "custom")
+						if (fields[1] == "custom")
 						{
-							CheckAndAdd(array[3]);
-							CheckAndAdd(array[4]);
+							CheckAndAdd(fields[3]);
+							CheckAndAdd(fields[4]);
 						}
-						else if (array[1] == "cm_custom")
+						else if (fields[1] == "cm_custom")
 						{
-							CheckAndAdd(array[3]);
+							CheckAndAdd(fields[3]);
 						}
-						else if (array[1] == "rcustom" || array[1] == "pcustom")
+						else if (fields[1] == "rcustom" || fields[1] == "pcustom")
 						{
-							CheckAndAdd(array[4]);
+							CheckAndAdd(fields[4]);
 						}
-						else if (array[1] == "var")
+						else if (fields[1] == "var")
 						{
-							CheckAndAdd(array[2]);
+							CheckAndAdd(fields[2]);
 						}
-						else if (array[1] == "scrpos0_num")
+						else if (fields[1] == "scrpos0_num")
 						{
-							string[] array2 = Tool.SplitComma(array[2]);
-							for (int j = 0; j < array2.Length; j++)
+							string[] names = Tool.SplitComma(fields[2]);
+							for (int j = 0; j < names.Length; j++)
 							{
-								CheckAndAdd(array2[j]);
+								CheckAndAdd(names[j]);
 							}
 						}
 					}
-					else if (array[0] == "param_var")
+					else if (fields[0] == "param_var")
 					{
-						CheckAndAdd(array[1]);
+						CheckAndAdd(fields[1]);
 					}
 				}
 			}
-			return 0;
+			return TreeNodeCallbackConst.CONTINUE;
 		}
 	}
 }
