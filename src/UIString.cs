@@ -24,7 +24,7 @@ public static class UIString
     /// Used as the Timer tick, 0.128 seconds rather than a true eighth, so 8 ticks show as 1.024
     /// seconds.
     /// </summary>
-    public const float oneEighth = 0.128f;
+    public const float timerTick = 0.128f;
     public const float oneTenth = 1f / 10f;
     public const float oneHundredth = 1f / 100f;
     public const float oneThousandth = 1f / 1000f;
@@ -51,11 +51,11 @@ public static class UIString
         }
 		public static string Motion(string id, string itemidx, HwMap.ControlItem item)
 		{
-			HwMap.Item add_item = HwProperty.FindControllerItem(itemidx);
+			HwMap.Item controllerItem = HwProperty.FindControllerItem(itemidx);
 			// The "ID[...]:" prefix is added only when the controller item found by itemidx has a
 			// non-empty combolist; otherwise the bare item name is shown.
-			string madd_item = (add_item != null && !string.IsNullOrEmpty(add_item.combolist)) ? string.Format ("ID[{0}]: {1}", id, item.name) : item.name;
-			return (madd_item != null) ? string.Format (UIString.bothSpaceFormat, madd_item) : "UNKNOWN";
+			string itemName = (controllerItem != null && !string.IsNullOrEmpty(controllerItem.combolist)) ? string.Format ("ID[{0}]: {1}", id, item.name) : item.name;
+			return (itemName != null) ? string.Format (UIString.bothSpaceFormat, itemName) : "UNKNOWN";
 		}
 
 		public static string Aux(string port, HwMap.ControlItem item)
@@ -188,7 +188,7 @@ public static class UIString
 
 		static public string Timer(int value)
 		{
-			return string.Format("{0:0.000}{1}", oneEighth * value, SecondStr);
+			return string.Format("{0:0.000}{1}", timerTick * value, SecondStr);
 		}
 
 		static public string HRTimer(int value)
@@ -403,48 +403,48 @@ public static class UIString
             return Tool.SplitBar(SingletonBase<Localization>.Instance.Get("Array.Screen_position"));
         }
 
-		static string Position(long a)
+		static string Position(long position)
 		{
 			// Valid positions are 1 to 25 and index the localized list from zero; any other value,
 			// including 0, shows the "do not show" text.
-			return string.Format("[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Position"), (a > 0 && a < 26) ? PositionArray()[a - 1]: DoNotShowStr);
+			return string.Format("[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Position"), (position > 0 && position < 26) ? PositionArray()[position - 1]: DoNotShowStr);
 		}
 
-		static string Position(string a)
+		static string Position(string position)
 		{
-			return string.Format("[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Position"), a);
+			return string.Format("[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Position"), position);
 		}
 
-		static string Item(long b)
+		static string Item(long item)
 		{
-			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Item"), b);
+			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Item"), item);
 		}
 
-		static string Item(string b)
+		static string Item(string item)
 		{
-			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Item"), b);
+			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Item"), item);
 		}
 
-		static string Size(long c)
+		static string Size(long size)
 		{
-			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Size"), c);
+			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Size"), size);
 		}
 
-		static string Size(string c)
+		static string Size(string size)
 		{
-			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Size"), c);
+			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Size"), size);
 		}
 
-		static string Color(long d)
+		static string Color(long color)
 		{
 			// Indices 1 to 9 pick that colour; anything else falls back to entry 0 of the
 			// localized list.
-			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Color"), (d > 0 && d < 10) ? ColorArray()[d] : ColorArray()[0]);
+			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Color"), (color > 0 && color < 10) ? ColorArray()[color] : ColorArray()[0]);
 		}
 
-		static string Color(string d)
+		static string Color(string color)
 		{
-			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Color"), d);
+			return string.Format(",[{0}:{1}]", SingletonBase<Localization>.Instance.Get("Color"), color);
 		}
 
 		/// <summary>
@@ -476,42 +476,42 @@ public static class UIString
 		{
 			// Fields are comma separated in the order position, item, size, colour; each one
 			// prints as a number when it parses and as raw text otherwise.
-			string[] param_list = Tool.SplitComma(param);
-			long a, b, c, d;
-			string ma, mb, mc, md;
+			string[] fields = Tool.SplitComma(param);
+			long position, item, size, color;
+			string positionText, itemText, sizeText, colorText;
 			StringBuilder uiName = new StringBuilder();
 
-			if (TryParseParam(param_list, 0, out a, out ma))
+			if (TryParseParam(fields, 0, out position, out positionText))
 			{
-				uiName.Append(Position(a));
+				uiName.Append(Position(position));
 			}
 			else
 			{
-				uiName.Append(Position(ma));
+				uiName.Append(Position(positionText));
 			}
-			if (TryParseParam(param_list, 1, out b, out mb))
+			if (TryParseParam(fields, 1, out item, out itemText))
 			{
-				uiName.Append(Item(b));
-			}
-			else
-			{
-				uiName.Append(Item(mb));
-			}
-			if (TryParseParam(param_list, 2, out c, out mc))
-			{
-				uiName.Append(Size(c));
+				uiName.Append(Item(item));
 			}
 			else
 			{
-				uiName.Append(Size(mc));
+				uiName.Append(Item(itemText));
 			}
-			if (TryParseParam(param_list, 3, out d, out md))
+			if (TryParseParam(fields, 2, out size, out sizeText))
 			{
-				uiName.Append(Color(d));
+				uiName.Append(Size(size));
 			}
 			else
 			{
-				uiName.Append(Color(md));
+				uiName.Append(Size(sizeText));
+			}
+			if (TryParseParam(fields, 3, out color, out colorText))
+			{
+				uiName.Append(Color(color));
+			}
+			else
+			{
+				uiName.Append(Color(colorText));
 			}
 
 			return uiName.ToString();
@@ -554,19 +554,19 @@ public static class UIString
 		/// Fields are 1-based and not range checked, so 0 or a value past the localized list throws
 		/// IndexOutOfRangeException.
 		/// </summary>
-		static string Type(long a)
+		static string Type(long instrument)
 		{
-			return string.Format("[{0}:{1}]", InsturmentStr, InstrumentArray()[a - 1]);
+			return string.Format("[{0}:{1}]", InsturmentStr, InstrumentArray()[instrument - 1]);
 		}
 
-		static string Octave(long b)
+		static string Octave(long octave)
 		{
-			return string.Format(",[{0}:{1}]", OctaveStr, OctaveArray()[b - 1]);
+			return string.Format(",[{0}:{1}]", OctaveStr, OctaveArray()[octave - 1]);
 		}
 
-		static string Scale(long c)
+		static string Scale(long scale)
 		{
-			return string.Format(",[{0}:{1}({2})]", ScaleStr, ScaleArray()[c - 1], c);
+			return string.Format(",[{0}:{1}({2})]", ScaleStr, ScaleArray()[scale - 1], scale);
 		}
 
 		/// <summary>
