@@ -33,10 +33,10 @@ public class TaskPacketCommander : TaskCommanderBase {
 	protected override IEnumerator FindController(CoroutineBool succeed) {
 		PlatformPluginsManager.bluetooth.SetReadTimeout(1000);
 
-		yield return StartCoroutine(_CheckController(succeed, 57600, 3));
+		yield return StartCoroutine(_CheckController(succeed, SerialPortCTRL.DEFAULT_BAUDRATE, 3));
 		if(!succeed.data) {
 			Debug.LogWarning("### 1 more find controller");
-			yield return StartCoroutine(_CheckController(succeed, 57600, 3));
+			yield return StartCoroutine(_CheckController(succeed, SerialPortCTRL.DEFAULT_BAUDRATE, 3));
 		}
 		if(succeed.data) {
 			yield break;
@@ -54,7 +54,7 @@ public class TaskPacketCommander : TaskCommanderBase {
 				yield return StartCoroutine(PlatformPluginsManager.bluetooth.ReopenMagicString(false));
             }
 			yield return new WaitForSeconds(0.1f);
-			PlatformPluginsManager.bluetooth.ChangeBaudrate(57600);
+			PlatformPluginsManager.bluetooth.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
 
             yield return new WaitForSeconds(0.5f);
 

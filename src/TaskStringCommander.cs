@@ -59,7 +59,7 @@ public class TaskStringCommander : TaskCommanderBase
         switch (TaskCommanderBase.DownloadControllerName)
         {
             case "CM-100":
-                PlatformPluginsManager.bluetooth.ChangeBaudrate(57600);
+                PlatformPluginsManager.bluetooth.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
 
                 // Old bytes are dropped first so the bootloader check reads only the reply to this
                 // request.
@@ -92,7 +92,7 @@ public class TaskStringCommander : TaskCommanderBase
 
                 yield return new WaitForSeconds(0.3F);
 
-                PlatformPluginsManager.bluetooth.ChangeBaudrate(57600);
+                PlatformPluginsManager.bluetooth.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
                 if (PlatformPluginsManager.bluetooth.WriteSafe("*", true) == false)
                 {
                     yield break;
@@ -111,7 +111,7 @@ public class TaskStringCommander : TaskCommanderBase
 
             default:
                 // CM530 및 기타 하드웨어
-                PlatformPluginsManager.bluetooth.ChangeBaudrate(57600);
+                PlatformPluginsManager.bluetooth.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
 
                 // Allows one recovery attempt. If the first "v" gets no parsed reply, the wake-up
                 // sequence below runs and "v" is sent once more. A second silence ends the search.
