@@ -514,10 +514,8 @@ public class TSKCommand
 
         for (int ix = 0; ix < param.Length; ++ix)
         {
-            string strTemp = makeParam(param[ix]);
-
             strParams.Append(" ");
-            strParams.Append(strTemp);
+            strParams.Append(makeParam(param[ix]));
         }
         return strParams.ToString();
     }

@@ -289,7 +289,7 @@ public abstract class TaskCommanderBase : MonoBehaviour {
 				sendBuffer[ix] = (byte)((taskBinary[progressValue + ix]) & 0xFF);
 				byteSum += sendBuffer[ix];
 			}
-			sendBuffer[sendBuffer.Length - 1] = (byte)byteSum;
+			sendBuffer[sendBuffer.Length - 1] = byteSum;
 			
 			if(!PlatformPluginsManager.bluetooth.WriteSafe(sendBuffer, sendBuffer.Length, false)) {
 				done.data = true;

@@ -490,7 +490,7 @@ public class UIInput : UIStateButton
 
 
                 if (eventReceiver != null)
-                    eventReceiver.SendMessage(functionName, _text as object, SendMessageOptions.DontRequireReceiver);
+                    eventReceiver.SendMessage(functionName, _text, SendMessageOptions.DontRequireReceiver);
 
 
                 mSelectionStart = 0;
