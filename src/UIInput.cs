@@ -1406,8 +1406,7 @@ public class UIInput : UIStateButton
     protected virtual void DoPaste()
     {
         Debug.Log("DoPaste");
-        string rightInserted = ClipboardHelper.GetText();
-        Insert(rightInserted);
+        Insert(ClipboardHelper.GetText());
     }
 
     /// <summary>
