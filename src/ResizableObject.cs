@@ -115,7 +115,7 @@ public class ResizableObject : CachedComponentBase
 						originalObject1.localPosition = new Vector3(originalObject1.localPosition.x + extraWidth * 0.5f, originalObject1.localPosition.y, originalObject1.localPosition.z);
 						originalObject1.localScale = new Vector3(originalObject1.localScale.x + extraWidth, originalObject1.localScale.y, originalObject1.localScale.z);
 					}
-					else { resizableOriginalObject.ScreenWidth = ScreenWidth; resizableOriginalObject.ScreenHeight = ScreenHeight; resizableOriginalObject.Resize(false); }
+					else ResizeNested(resizableOriginalObject);
 					
 					Transform background2 = ((UITaskSource)itemsRoot).background2.CachedTransform;
 					ResizableObject resizableBackground2 = background2.GetComponent<ResizableObject>();
@@ -124,7 +124,7 @@ public class ResizableObject : CachedComponentBase
 						background2.localPosition = new Vector3(background2.localPosition.x + extraWidth * 0.5f, background2.localPosition.y, background2.localPosition.z);
 						background2.localScale = new Vector3(background2.localScale.x + extraWidth, background2.localScale.y, background2.localScale.z);
 					}
-					else { resizableBackground2.ScreenWidth = ScreenWidth; resizableBackground2.ScreenHeight = ScreenHeight; resizableBackground2.Resize(false); }
+					else ResizeNested(resizableBackground2);
 
 					originalBackgroundPos = ((UITaskSource)itemsRoot).background.CachedTransform.localPosition;
 					originalBackgroundScale = ((UITaskSource)itemsRoot).background.CachedTransform.localScale;
@@ -140,7 +140,7 @@ public class ResizableObject : CachedComponentBase
 						background.localPosition = new Vector3(originalBackgroundPos.x + extraWidth * 0.5f, originalBackgroundPos.y, originalBackgroundPos.z);
 						background.localScale = new Vector3(originalBackgroundScale.x + extraWidth, originalBackgroundScale.y, originalBackgroundScale.z);
 					}
-					else { resizableBackground.ScreenWidth = ScreenWidth; resizableBackground.ScreenHeight = ScreenHeight; resizableBackground.Resize(false); }
+					else ResizeNested(resizableBackground);
 					// Read back after resizing so the clip range and items use the final
 					// background size.
 					originalBackgroundPos = background.localPosition;
@@ -237,7 +237,7 @@ public class ResizableObject : CachedComponentBase
 						originalObject1.localPosition = new Vector3(originalObject1.localPosition.x, originalObject1.localPosition.y - extraHeight * 0.5f, originalObject1.localPosition.z);
 						originalObject1.localScale = new Vector3(originalObject1.localScale.x, originalObject1.localScale.y + extraHeight, originalObject1.localScale.z);
 					}
-					else { resizableOriginalObject.ScreenWidth = ScreenWidth; resizableOriginalObject.ScreenHeight = ScreenHeight; resizableOriginalObject.Resize(false); }
+					else ResizeNested(resizableOriginalObject);
 					
 					Transform background2 = ((UITaskSource)itemsRoot).background2.CachedTransform;
 					ResizableObject resizableBackground2 = background2.GetComponent<ResizableObject>();
@@ -246,7 +246,7 @@ public class ResizableObject : CachedComponentBase
 						background2.localPosition = new Vector3(background2.localPosition.x, background2.localPosition.y - extraHeight * 0.5f, background2.localPosition.z);
 						background2.localScale = new Vector3(background2.localScale.x, background2.localScale.y + extraHeight, background2.localScale.z);
 					}
-					else { resizableBackground2.ScreenWidth = ScreenWidth; resizableBackground2.ScreenHeight = ScreenHeight; resizableBackground2.Resize(false); }
+					else ResizeNested(resizableBackground2);
 
 					originalBackgroundPos = ((UITaskSource)itemsRoot).background.CachedTransform.localPosition;
 					originalBackgroundScale = ((UITaskSource)itemsRoot).background.CachedTransform.localScale;
@@ -262,7 +262,7 @@ public class ResizableObject : CachedComponentBase
 						background.localPosition = new Vector3(originalBackgroundPos.x, originalBackgroundPos.y - extraHeight * 0.5f, originalBackgroundPos.z);
 						background.localScale = new Vector3(originalBackgroundScale.x, originalBackgroundScale.y + extraHeight, originalBackgroundScale.z);
 					}
-					else { resizableBackground.ScreenWidth = ScreenWidth; resizableBackground.ScreenHeight = ScreenHeight; resizableBackground.Resize(false); }
+					else ResizeNested(resizableBackground);
 					originalBackgroundPos = background.localPosition;
 					originalBackgroundScale = background.localScale;
 				}
@@ -386,6 +386,13 @@ public class ResizableObject : CachedComponentBase
 			// 현재 표시되고 있는 아이템에 대한 대응(대응하지 않으면 스크롤 시 제자리로 돌아가는 버그 존재)
 			if(autoRefresh)itemsRoot.FocusByFloatIndex(itemsRoot.FocusedFloatIndex);
 		}
+	}
+
+	private void ResizeNested(ResizableObject nested)
+	{
+		nested.ScreenWidth = ScreenWidth;
+		nested.ScreenHeight = ScreenHeight;
+		nested.Resize(false);
 	}
 
 	public enum StickTo
